@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class MultiplayerPosi : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	void Update () {
+	
+	}
+}
