@@ -227,6 +227,7 @@ public class GameController : MonoBehaviour
 			{
 				Solvingobj.SetActive(true);
 				TotalMove = 0;
+				blockpositionList.Clear();
 				SetCurrMove();
 				StartCoroutine(GetSolution());
 				PlayerPrefs.SetInt(WorldSelection.HintUnlocked,PlayerPrefs.GetInt(WorldSelection.HintUnlocked)-1);
@@ -548,7 +549,6 @@ public class GameController : MonoBehaviour
 		}
 		MultiObjs.Clear();
 		opponent_success = false;
-		reply_from_opponent = false;
 		MsgManager.OpponentDataString = string.Empty;
 		MsgManager.ResetOpponentBoard = false;
 	}
@@ -898,7 +898,7 @@ public class GameController : MonoBehaviour
 	public void MultiLevelClear()
 	{
 		Debug.Log("quarebex MULI LEVEL CLEAR");
-		if(MultiPlayerMode.MatchCount <Menu.BoardType )
+		if(MultiPlayerMode.MatchCount <MultiPlayerMode.BoardType )
 		{
 			LevelClearobj.SetActive(true);
 			iTween.MoveTo(MainStar,iTween.Hash("x",1.83,"y",6.91,"z",-0.39,"time",0.5,"delay",0.5,"islocal",true));
@@ -920,7 +920,7 @@ public class GameController : MonoBehaviour
 
 			// The match ends when all rounds for the board type are played or one side reaches two
 			// wins; WinCount is compared with FailCount to pick the result.
-			if(Menu.BoardType == MultiPlayerMode.MatchCount || MultiPlayerMode.WinCount== 2)
+			if(MultiPlayerMode.BoardType == MultiPlayerMode.MatchCount || MultiPlayerMode.WinCount== 2)
 			{
 				if(MultiPlayerMode.WinCount>MultiPlayerMode.FailCount)
 				{

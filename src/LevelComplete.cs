@@ -52,6 +52,7 @@ public class LevelComplete : MonoBehaviour
 		{
 			GameController.currLevel++;
 			PlayerPrefs.SetInt(WorldSelection.Levelunlocked,GameController.currLevel);
+			GSConfig.checkAchievments();
 		}
 		else {
 			GameController.currLevel++;

@@ -168,6 +168,14 @@ public class Menu : MonoBehaviour {
 	}
 
 		
+	public void BuyNoAds()
+	{
+		if(onTimeclick)
+			return;
+		onTimeclick = true;
+		GoogleIAB.purchaseProduct("com.timuzsolutions.unblockmultiplayer.noads");
+	}
+
 	public void ShowAndHideSettingPage(float yy)
 	{
 		iTween.MoveTo(SettingPage,iTween.Hash("y",yy,"time",1,"delay",0.3));

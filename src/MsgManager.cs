@@ -169,7 +169,7 @@ public class MsgManager : MonoBehaviour {
 			if(str.Length > 1)
 			{
 				MultiProfilePopUp.OppFlagCode = str[1];
-				MultiProfilePopUp.Obj.ShowMyFlag(GameController.Obj.OppFlag);
+				MultiProfilePopUp.Obj.ShowOpponentFlag(GameController.Obj.OppFlag);
 			}
 		}
         else if (str[0] == "MyRank")
@@ -179,10 +179,15 @@ public class MsgManager : MonoBehaviour {
             // from both players' ranks.
             if (str.Length > 1 && int.TryParse(str[1], out oppRank))
             {
+                // The first rank of a round is answered, since ours may have reached the other
+                // side while it was still in the previous round.
+                bool answerRank = GameController.OppRank == 0;
                 GameController.OppRank=oppRank;
                 GameController.MyRank=MultiProfilePopUp.Obj.calculateRank();
                 UnityEngine.Debug.Log("BOB.. RECEIVED IN MESS:=opp"+GameController.OppRank+" my: "+GameController.MyRank);	
                 GameController.DecidedRank =GameController.Obj.CalculateMinRank(GameController.MyRank,GameController.OppRank);	
+                if (answerRank)
+                    GPGMultiplayerUI.mee.sendMyMessage("MyRank",GameController.MyRank.ToString());
             }
         }
 		else if(str[0] == "SUCCESS_DATA")
