@@ -33,6 +33,7 @@ public class BGSoundManager : MonoBehaviour
 
 	public void StopPlaying()
 	{
+		Debug.Log("BG music stopped");
 		GetComponent<AudioSource>().Stop();
 	}
 }

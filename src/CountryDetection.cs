@@ -120,6 +120,12 @@ public class CountryDetection : MonoBehaviour {
 		countryCode = useCountryCode;
 		continentName = countryData.GetContinentName(useCountryCode);
 		countryName = countryData.GetCountryName(useCountryCode);
+		// A saved code comes without coordinates: the table gives them.
+		int cid = countryData.GetCountryID(useCountryCode);
+		if (cid >= 0 && lng == 0f && lat == 0f) {
+			lng = countryData.countryInfo[cid].lng;
+			lat = countryData.countryInfo[cid].lat;
+		}
 		flagTexture = LoadFlag(useCountryCode);
 		if (flagTexture==null) flagTexture = LoadFlag("XX");
 		if ((continentName!=string.Empty) && (countryName!=string.Empty) && (countryCode!=string.Empty) && (countryCode!="XX")) return true;

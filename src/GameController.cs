@@ -837,6 +837,8 @@ public class GameController : MonoBehaviour
 			GameBoard = GetPuzzle(PredefinedBoards[DecidedRank-1,MultiPlayerMode.IndexNo]);
 		
 		SetPuzzle(GameBoard);
+		if(isSinglePlayer)
+			BestMoves = Puzzle.FindSolutionBFS(GameBoard).Moves.Count;
 		
 		TotalMove = 0;
 
@@ -1200,12 +1202,11 @@ public class GameController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the higher of the two ranks despite the name; equal ranks return 5, e.g. (2,2) gives
-	/// 5 and (2,4) gives 4.
+	/// Returns the higher of the two ranks despite the name, e.g. (2,2) gives 2 and (2,4) gives 4.
 	/// </summary>
 	public int CalculateMinRank(int myrank = 5,int opprank = 5)
 	{
-		int result = 5;
+		int result = myrank;
 		
 		if(myrank>opprank)
 		{

@@ -177,7 +177,8 @@ public class MsgManager : MonoBehaviour {
             int oppRank;
             // A rank that is missing or not a number is ignored; the shared rank is the one chosen
             // from both players' ranks.
-            if (str.Length > 1 && int.TryParse(str[1], out oppRank))
+            // A rank that reaches the lobby is dropped: the game scene's own rank asks again.
+            if (str.Length > 1 && int.TryParse(str[1], out oppRank) && Application.loadedLevelName == "MultiPlayer")
             {
                 // The first rank of a round is answered, since ours may have reached the other
                 // side while it was still in the previous round.
@@ -190,7 +191,7 @@ public class MsgManager : MonoBehaviour {
                     GPGMultiplayerUI.mee.sendMyMessage("MyRank",GameController.MyRank.ToString());
             }
         }
-		else if(str[0] == "SUCCESS_DATA")
+		else if(strr.StartsWith("SUCCESS_DATA"))
 		{
 			GameController.reply_from_opponent=true;
 		}

@@ -30,7 +30,7 @@ public class MultiProfilePopUp : MonoBehaviour {
 	int remainingWins;
 	public static int rank = 5;
 	int NumberOfMAxWins = 250;
-	int [] limits = {350,250,100,50};
+	int [] limits = {250,100,50,20};
 	
 	public static string MultiWins = "MultiWins";
 	public static string MultiTotalRuns = "MultiTotalRuns";
@@ -114,7 +114,7 @@ public class MultiProfilePopUp : MonoBehaviour {
 public int calculateRank()
 	{
 		// Ranges: under 10 wins is rank 5, 10 to 19 is 4, 20 to 49 is 3, 50 to 99 is 2, and 100 or
-		// more is 1. For example 30 wins gives rank 3 and 100 minus 30, so 70 remaining.
+		// more is 1. For example 30 wins gives rank 3 and 50 minus 30, so 20 remaining.
 		totalWins = PlayerPrefs.GetInt(MultiWins);
 		if(totalWins < 20 && totalWins > 9)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Google in-app billing, Prime31 (host plugin, headless): no store, so nothing is ever paid; owned products come only from a test.
+// Stand-in for Google in-app billing, Prime31 (host plugin, headless): no store, so nothing is ever paid; owned products come only from a test; the inventory is answered at once.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -46,11 +46,11 @@ public static class GoogleIAB {
 	}
 
 	public static void queryInventory(string[] skus) {
-		if (skus == null) { EngineHost.Post(() => GoogleIABManager.inventoryFailed("no skus given")); return; }
+		if (skus == null) { GoogleIABManager.inventoryFailed("no skus given"); return; }
 		List<GooglePurchase> purchases = owned.ConvertAll(s => new GooglePurchase { productId = s });
 		List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
 		foreach (string s in skus) infos.Add(new GoogleSkuInfo { productId = s });
-		EngineHost.Post(() => GoogleIABManager.inventory(purchases, infos));
+		GoogleIABManager.inventory(purchases, infos);
 	}
 
 	public static void purchaseProduct(string sku) {
