@@ -119,18 +119,6 @@ public class BlockMovement : MonoBehaviour
 	// Whether the cell at that place along the block's row or column is covered by no other block.
 	bool IsFree(int along)
 	{
-		int row = Horizontal ? thisBlock.Row : along;
-		int col = Horizontal ? along : thisBlock.Column;
-		Block[] blocks = GameController.GameBoard._blocks;
-		for(int i = 0; i < blocks.Length; i++)
-		{
-			Block b = blocks[i];
-			bool covers = b.Orientation == Orientation.Horizontal
-				? row == b.Row && col >= b.Column && col < b.Column + b.Length
-				: col == b.Column && row >= b.Row && row < b.Row + b.Length;
-			if(i != thisblockId && covers)
-				return false;
-		}
-		return true;
+		return GameController.GameBoard.IsFree(Horizontal ? thisBlock.Row : along, Horizontal ? along : thisBlock.Column, thisblockId);
 	}
 }

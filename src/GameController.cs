@@ -549,6 +549,7 @@ public class GameController : MonoBehaviour
 		}
 		MultiObjs.Clear();
 		opponent_success = false;
+		reply_from_opponent = false;
 		MsgManager.OpponentDataString = string.Empty;
 		MsgManager.ResetOpponentBoard = false;
 	}

@@ -29,8 +29,9 @@ public class MultiplayerTests
 
 		public void Join()
 		{
+			// No frames meanwhile: the game joins on its own thread, and its clock must not run ahead.
 			var t = l.AcceptTcpClientAsync();
-			Until(() => t.IsCompleted);
+			Assert.True(t.Wait(15000));
 			c = t.Result;
 			w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\n" };
 			var r = new StreamReader(c.GetStream());
@@ -132,6 +133,7 @@ public class MultiplayerTests
 		GameController.OppRank = 0;
 		o.Send("MyRank_3");
 		o.Send("CreateLevel_" + OppBoard);
+		Thread.Sleep(200);
 		Until(() => !o.Q.IsEmpty);
 		Assert.Equal("MultiplayerMode", Application.loadedLevelName);
 		Assert.StartsWith("SUCCESS_DATA", Assert.Single(o.Q));
