@@ -12,11 +12,12 @@ public static class Program
 {
 	const string Usage = "commands: click NAME | drag NAME DX DY | gui LABEL | wait SECONDS | show [NAME] | quit";
 
-	public static void Main()
+	// The first scene is "Menu", or the one named on the command line (Menu1, which no script loads).
+	public static void Main(string[] args)
 	{
 		Scenes.RegisterAll();
 		EngineHost.Paced = true;
-		EngineHost.LoadScene("Menu");
+		EngineHost.LoadScene(args.Length > 0 ? args[0] : "Menu");
 
 		BlockingCollection<string> commands = new BlockingCollection<string>();
 		Thread reader = new Thread(() =>

@@ -385,7 +385,7 @@ public static class Scenes
 		lc.Mg = Pic("Mg", null, 0, -3.2f, 80, 80);
 		foreach(GameObject b in new[] { lc.Home, lc.Retry, lc.PlayBtn, lc.Mg })
 			b.transform.localScale = Vector3.zero;
-		string share = "I am Playing Unblock Multiplayer, Try Here; http://share.example/unblock/";
+		string share = "I solved a level of this sliding-block puzzle, try it: http://share.example/";
 		lc.Fb = Btn("Fb", null, -1.2f, -7, () => gameConfigs.mee.shareFBMessenger(share+"fm/"));
 		lc.Tw = Btn("Tw", null, 0, -7, () => gameConfigs.mee.shareTwitter(share+"tw/"));
 		lc.Wtup = Btn("Wtup", null, 1.2f, -7, () => gameConfigs.mee.shareWhatsapp(share+"wa/"));
