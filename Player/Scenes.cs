@@ -98,7 +98,7 @@ public static class Scenes
 		cam.orthographicSize = 5;
 	}
 
-	// Objects kept across loads; made by whichever scene is built first.
+	// The scene's camera, and the objects kept across loads (made by whichever scene is built first).
 	static void EnsureKept()
 	{
 		MainCamera();
