@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -94,7 +95,6 @@ public static class Scenes
 		go.transform.position = new Vector3(0, 0, -10);
 		go.tag = "MainCamera";
 		Camera cam = go.AddComponent<Camera>();
-		cam.orthographic = true;
 		cam.orthographicSize = 5;
 	}
 
@@ -342,7 +342,12 @@ public static class Scenes
 		// Quit popup waits off-screen at x 10; Homebtn slides it to x 0.
 		GameObject quit = Pic("QuitPopup", null, 10, 0, 360, 240);
 		quit.AddComponent<PopUp>().TransBG = Pic("TransBG", null, 500, 500, 480, 800);
-		Btn("Yes", quit, -0.8f, -0.6f, () => Application.LoadLevel("Menu"));
+		// Leaving closes the room, so that the other side is sent back to its lobby.
+		Btn("Yes", quit, -0.8f, -0.6f, () =>
+		{
+			GPGMultiplayer.leaveRoom();
+			Application.LoadLevel("Menu");
+		});
 		Btn("No", quit, 0.8f, -0.6f, () => GameController.Obj.NoQuitPopup(quit));
 	}
 
@@ -377,10 +382,11 @@ public static class Scenes
 			GameController.currLevel--;
 			Application.LoadLevel("UnblockMe");
 		});
+		// After the last level there is no next one: PlayBtn opens WorldSelection, as Home does.
 		lc.PlayBtn = Btn("PlayBtn", null, 1.6f, -2.4f, () =>
 		{
 			LevelComplete.Obj.ShowLoading();
-			Application.LoadLevel("UnblockMe");
+			Application.LoadLevel(GameController.currLevel > Puzzle.EasyPuzzles().Count() ? "WorldSelection" : "UnblockMe");
 		});
 		lc.Mg = Pic("Mg", null, 0, -3.2f, 80, 80);
 		foreach(GameObject b in new[] { lc.Home, lc.Retry, lc.PlayBtn, lc.Mg })
@@ -416,7 +422,11 @@ public static class Scenes
 		mm.QuickPlay = Btn("QuickPlay", null, 0, -7, () => GPGMultiplayerUI.mee.QuickPlay());
 		mm.PlayWithFrnds = Btn("PlayWithFrnds", null, 0, -8, () => GPGMultiplayerUI.mee.PlayWithFrnds());
 		mm.Invitation = Btn("Invitation", null, 0, -9, () => GPGMultiplayerUI.mee.Invitation());
-		mm.Home = Btn("Home", null, -5, -3.6f, () => Application.LoadLevel("Menu"));
+		mm.Home = Btn("Home", null, -5, -3.6f, () =>
+		{
+			GPGMultiplayer.leaveRoom();
+			Application.LoadLevel("Menu");
+		});
 		mm.Profile = Btn("Profile", null, 5, -3.6f, () => MultiPlayerMode.Obj.ShowProfile());
 
 		// Shown while waiting for the match to load, with a spinner drawn by LoadingIndicator.

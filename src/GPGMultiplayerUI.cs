@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Kept across loads (one copy; a later copy destroys itself). Starts a real-time match from the
+/// Kept across loads (the host makes one copy). Starts a real-time match from the
 /// lobby buttons and loads the multiplayer game once both players are connected.
 /// </summary>
 public class GPGMultiplayerUI : MonoBehaviour
@@ -22,19 +22,12 @@ public class GPGMultiplayerUI : MonoBehaviour
 
 	void Awake()
 	{
-		if(_mee != null && _mee != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
 		_mee = this;
 		DontDestroyOnLoad(gameObject);
 	}
 
 	void OnEnable()
 	{
-		if(mee != this)
-			return;
 		GPGMultiplayerManager.onPeerConnectedEvent += OnPeerConnected;
 	}
 

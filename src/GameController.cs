@@ -288,8 +288,7 @@ public class GameController : MonoBehaviour
 
 	/// <summary>
 	/// Maps the unlocked level to a theme in 20-level bands: 1-20 gives 0, 21-40 gives 1, through
-	/// 81-100 giving 4. Values outside 1-100 are returned unchanged and would index past the
-	/// five-entry theme arrays.
+	/// 81 and above giving 4.
 	/// </summary>
 	private int SetTheme()
 	{
@@ -302,7 +301,7 @@ public class GameController : MonoBehaviour
 			theme = 2;
 		else if(theme>60 && theme<=80)
 			theme = 3;
-		else if(theme>80 && theme<=100)
+		else if(theme>80)
 			theme = 4;
 		return theme;
 	}
@@ -901,7 +900,7 @@ public class GameController : MonoBehaviour
 	public void MultiLevelClear()
 	{
 		Debug.Log("quarebex MULI LEVEL CLEAR");
-		if(MultiPlayerMode.MatchCount <MultiPlayerMode.BoardType )
+		if(MultiPlayerMode.MatchCount <Menu.BoardType )
 		{
 			LevelClearobj.SetActive(true);
 			iTween.MoveTo(MainStar,iTween.Hash("x",1.83,"y",6.91,"z",-0.39,"time",0.5,"delay",0.5,"islocal",true));
@@ -923,7 +922,7 @@ public class GameController : MonoBehaviour
 
 			// The match ends when all rounds for the board type are played or one side reaches two
 			// wins; WinCount is compared with FailCount to pick the result.
-			if(MultiPlayerMode.BoardType == MultiPlayerMode.MatchCount || MultiPlayerMode.WinCount== 2)
+			if(Menu.BoardType == MultiPlayerMode.MatchCount || MultiPlayerMode.WinCount== 2)
 			{
 				if(MultiPlayerMode.WinCount>MultiPlayerMode.FailCount)
 				{
@@ -990,6 +989,9 @@ public class GameController : MonoBehaviour
 
 	public void OppMatchWon()
 	{
+		Oppstars[MultiPlayerMode.MatchCount].SetActive(true);
+		MultiPlayerMode.OppStarCount[MultiPlayerMode.MatchCount]=true;
+
 		GameObject[] objects = GameObject.FindGameObjectsWithTag("Game") ;
 
 		foreach(GameObject g in objects)

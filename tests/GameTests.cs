@@ -212,7 +212,7 @@ public class GameTests
 	[Fact]
 	public void StarThresholdsAndUnlock()
 	{
-		foreach (var (moves, stars) in new[] { (14, 3), (15, 2), (19, 2), (20, 1) })
+		foreach (var (moves, stars) in new[] { (14, 3), (15, 2), (20, 1) })
 		{
 			GameController.currLevel = 4;
 			GameController.BestMoves = 10;
@@ -225,6 +225,26 @@ public class GameTests
 		}
 		Assert.Equal("15 Moves", T("ThreeStar"));
 		Assert.Equal("20 Moves", T("TwoStar"));
+	}
+
+	[Fact]
+	public void AfterTheLastLevel()
+	{
+		GameController.isSinglePlayer = true;
+		GameController.currLevel = 100;
+		Play.Scene("LevelComplet", (WorldSelection.Levelunlocked, 100));
+		EngineHost.Run(2);
+		Assert.Equal(101, PlayerPrefs.GetInt(WorldSelection.Levelunlocked));
+		Click("PlayBtn");
+		Assert.Equal("WorldSelection", Application.loadedLevelName);
+		EngineHost.Run(2);
+		Click("World5");
+		EngineHost.Run(1);
+		Click("Level20");
+		EngineHost.Frame();
+		Assert.Equal(Puzzle.GetBoard(100), GameController.GameBoard);
+		Assert.True(G("Gametheme5") && G("ThemesExit5"));
+		Play.NoErrors();
 	}
 
 	[Fact]

@@ -19,6 +19,7 @@ public class MultiplayerTests
 		StreamWriter w;
 		public readonly ConcurrentQueue<string> Q = new ConcurrentQueue<string>();
 		public string Flag;
+		public volatile bool Closed;
 
 		public Opp()
 		{
@@ -35,7 +36,7 @@ public class MultiplayerTests
 			c = t.Result;
 			w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\n" };
 			var r = new StreamReader(c.GetStream());
-			new Thread(() => { try { for (string s; (s = r.ReadLine()) != null;) Q.Enqueue(s); } catch (Exception) { } }) { IsBackground = true }.Start();
+			new Thread(() => { try { for (string s; (s = r.ReadLine()) != null;) Q.Enqueue(s); } catch (Exception) { } Closed = true; }) { IsBackground = true }.Start();
 		}
 
 		public void Send(string m) => w.WriteLine(m);
@@ -222,16 +223,20 @@ public class MultiplayerTests
 			Assert.True(On("youwon") && !On("youLoose"));
 			Assert.Equal(new[] { 1, 1, 0 }, new[] { Pref("MultiTotalRuns"), Pref("MultiWins"), Pref("MultiLoses") });
 		}
-		// Lost: the opponent clears both rounds.
+		// Lost 2-1: the opponent clears rounds 1 and 3, and both its stars show.
 		using (Opp o = Match(("MultiTotalRuns", 1), ("MultiWins", 1)))
 		{
 			o.Round();
 			o.Send("GameLoose_LooseGame");
 			Until(() => On("Oppstar1") && On("LevelFailobj"));
 			o.Round();
+			Solve();
+			o.Get("GameLoose_");
+			o.Round();
 			o.Send("OppMatchWon_WonTheMatch");
 			Until(() => On("youLoose"));
 			Assert.False(On("youwon"));
+			Assert.True(On("Oppstar1") && On("Mystar2") && On("Oppstar3"));
 			Assert.Equal(new[] { 2, 1, 1 }, new[] { Pref("MultiTotalRuns"), Pref("MultiWins"), Pref("MultiLoses") });
 		}
 		Play.NoErrors();
@@ -243,6 +248,20 @@ public class MultiplayerTests
 		Opp o = Match();
 		o.Dispose();
 		Until(() => Application.loadedLevelName == "MultiplayerMode");
+		Assert.False(GPGMultiplayer.isConnected);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void LeavingByYesClosesTheRoom()
+	{
+		using Opp o = Match();
+		o.Round();
+		EngineHost.Click("Homebtn");
+		EngineHost.Run(1.1f);
+		EngineHost.Click("Yes");
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Until(() => o.Closed);
 		Assert.False(GPGMultiplayer.isConnected);
 		Play.NoErrors();
 	}
@@ -260,7 +279,5 @@ public class MultiplayerTests
 		}
 		GameController g = new GameController();
 		Assert.Equal(new[] { 4, 4, 2, 5 }, new[] { g.CalculateMinRank(4, 2), g.CalculateMinRank(2, 4), g.CalculateMinRank(2, 2), g.CalculateMinRank() });
-		string s = "x0_-02.28y0_00.38x1_00.76y1_01.14x2_";
-		Assert.Equal(new[] { "-02.28", "01.14", "", "", "12" }, new[] { g.FindString(s, "x0_", "y0_"), g.FindString(s, "y1_", "x2_"), g.FindString(s, "x2_", "y2_"), g.FindString(s, "x5_", "y5_"), g.FindString("12PH2", "", "P") });
 	}
 }

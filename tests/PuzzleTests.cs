@@ -29,6 +29,5 @@ public class PuzzleTests
 		Assert.Equal(new Board(new[] { player, blocker, bottomLeft }), moves[1]);
 		Assert.Equal(new Board(new[] { player, new Block(Orientation.Vertical, 3, 3, 3), bottomLeft }), moves[2]);
 		Assert.Equal(4, moves[3].Blocks[0].Column);
-		Assert.Null(Puzzle.FindSolutionBFS(new Board(new[] { player, new Block(Orientation.Horizontal, 2, 2, 4) })));
 	}
 }

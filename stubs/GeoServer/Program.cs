@@ -72,7 +72,7 @@ public sealed class GeoServer : IDisposable {
 			}
 			string status = "200 OK", type = "text/plain", body;
 			if (path == "/json.gp") {
-				IPAddress ip = query.ContainsKey("ip") ? IPAddress.Parse(query["ip"]) : ((IPEndPoint)client.Client.RemoteEndPoint).Address;
+				IPAddress ip = ((IPEndPoint)client.Client.RemoteEndPoint).Address;
 				if (ip.IsIPv4MappedToIPv6) ip = ip.MapToIPv4();
 				Row r = rows.Find(x => InRange(ip.GetAddressBytes(), x));
 				type = "application/json";

@@ -1,4 +1,4 @@
-// Stand-in for iTween (host plugin, headless): a tween sets its end values once its delay + time have passed; easing, looping and fades have no effect.
+// Stand-in for iTween (host plugin, headless): a tween sets its end values once its delay + time have passed; easing, looping and fades have no effect; every rotation here is local.
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour {
 	public enum EaseType { linear, easeOutBounce, easeOutBack, easeOutElastic }
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { loop }
 	enum Kind { Move, Scale, Rotate }
 
 	// Pending tween per object and kind: a newer one replaces it, as iTween does.
@@ -54,14 +54,13 @@ public class iTween : MonoBehaviour {
 	static void Apply(Transform t, Kind kind, Hashtable a) {
 		bool local = a["islocal"] is bool b && b;
 		Vector3 v = kind == Kind.Move ? (local ? t.localPosition : t.position)
-			: kind == Kind.Scale ? t.localScale : (local ? t.localEulerAngles : t.eulerAngles);
+			: kind == Kind.Scale ? t.localScale : t.localEulerAngles;
 		v.x = Num(a, "x", v.x);
 		v.y = Num(a, "y", v.y);
 		v.z = Num(a, "z", v.z);
 		if (kind == Kind.Move) { if (local) t.localPosition = v; else t.position = v; }
 		else if (kind == Kind.Scale) t.localScale = v;
-		else if (local) t.localEulerAngles = v;
-		else t.eulerAngles = v;
+		else t.localEulerAngles = v;
 	}
 
 	static float Num(Hashtable a, string key, float otherwise) {

@@ -72,14 +72,6 @@ namespace UnityEngine
 			EngineHost.invokes.Add(new Invocation { owner = this, method = methodName, due = Time.now + time, repeat = repeatRate });
 		}
 
-		public void CancelInvoke() => CancelInvoke(null);
-
-		public void CancelInvoke(string methodName)
-		{
-			foreach (Invocation i in EngineHost.invokes)
-				if (ReferenceEquals(i.owner, this) && (methodName == null || i.method == methodName)) i.dead = true;
-		}
-
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -132,7 +124,6 @@ namespace UnityEngine
 			resumeAt = 0;
 			if (y is WaitForSeconds w) resumeAt = Time.now + w.seconds;
 			else if (y is Coroutine c) wait = c;
-			else if (y is IEnumerator e) wait = owner.StartCoroutine(e);
 		}
 	}
 }

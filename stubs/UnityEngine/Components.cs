@@ -6,9 +6,9 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material mat;
-		public bool enabled { get; set; } = true;
-		public int sortingOrder { get; set; }
-		public Material material { get => mat ??= new Material(); set => mat = value; }
+		public bool enabled = true;
+		public int sortingOrder;
+		public Material material => mat ??= new Material();
 
 		// The drawn rectangle in local units, before scale and rotation: a unit square about the pivot here.
 		internal virtual Rect LocalRect => new Rect(-0.5f, -0.5f, 1f, 1f);
@@ -121,7 +121,6 @@ namespace UnityEngine
 		double end, oneShotEnd;
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1f;
 
 		public bool isPlaying => playing && (loop || Time.now < end) || Time.now < oneShotEnd;
 
@@ -148,29 +147,15 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 	}
 
-	public class BoxCollider : Collider
-	{
-		public Vector3 size = Vector3.one;
-	}
+	public class BoxCollider : Collider { }
 
 	public class Collider2D : Behaviour { }
 
-	public class BoxCollider2D : Collider2D
-	{
-		public Vector2 size = Vector2.one;
-
-		// Fits the sprite already on the object, as Unity does.
-		internal override void Added()
-		{
-			SpriteRenderer r = GetComponent<SpriteRenderer>();
-			if (r != null && r.sprite != null) size = r.sprite.bounds.size;
-		}
-	}
+	public class BoxCollider2D : Collider2D { }
 
 	// Orthographic only: 2 * orthographicSize world units = Screen.height pixels, screen centre = camera position.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 
 		public static Camera main

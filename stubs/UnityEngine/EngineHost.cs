@@ -209,7 +209,7 @@ namespace UnityEngine
 		static void Press(GameObject g)
 		{
 			Input.mousePosition = ScreenPoint(g.transform.position);
-			Input.down = Input.held = true;
+			Input.down = true;
 			Send(g, "OnMouseDown");
 		}
 
@@ -217,7 +217,6 @@ namespace UnityEngine
 		{
 			Send(g, "OnMouseUp");
 			Input.up = true;
-			Input.held = false;
 		}
 
 		static void Send(GameObject g, string message)
@@ -265,19 +264,12 @@ namespace UnityEngine
 			if (o is GameObject g)
 			{
 				foreach (Transform k in g.transform.kids.ToArray()) DestroyNow(k.gameObject);
-				MonoBehaviour[] bs = g.comps.OfType<MonoBehaviour>().ToArray();
-				foreach (MonoBehaviour b in bs) Unhook(b);
-				foreach (MonoBehaviour b in bs) if (b.awoken) b.Call("OnDestroy");
+				foreach (MonoBehaviour b in g.comps.OfType<MonoBehaviour>().ToArray()) Unhook(b);
 				foreach (Component c in g.comps) c.gone = true;
 				g.gone = true;
 				objects.Remove(g);
 				g.transform.par?.kids.Remove(g.transform);
 				return;
-			}
-			if (o is MonoBehaviour mb)
-			{
-				Unhook(mb);
-				if (mb.awoken) mb.Call("OnDestroy");
 			}
 			o.gone = true;
 			(o as Component)?.gameObject.comps.Remove((Component)o);
@@ -291,22 +283,16 @@ namespace UnityEngine
 			b.Call("OnDisable");
 		}
 
+		// Every Instantiate here copies a GameObject.
 		internal static Object Clone(Object original)
 		{
-			if (original is GameObject g)
-			{
-				GameObject k = CloneTree(g, null);
-				k.name = g.name + "(Clone)";
-				k.transform.lp = g.transform.position;
-				k.transform.lr = g.transform.rotation;
-				if (building == 0) k.SyncTree();
-				return k;
-			}
-			if (original is Component c)
-				return ((GameObject)Clone(c.gameObject)).comps[c.gameObject.comps.IndexOf(c)];
-			Object o = original.CloneRaw();
-			o.gone = false;
-			return o;
+			GameObject g = (GameObject)original;
+			GameObject k = CloneTree(g, null);
+			k.name = g.name + "(Clone)";
+			k.transform.lp = g.transform.position;
+			k.transform.lr = g.transform.rotation;
+			if (building == 0) k.SyncTree();
+			return k;
 		}
 
 		static GameObject CloneTree(GameObject src, Transform parent)

@@ -33,7 +33,6 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) => EngineHost.Clone(original);
-		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original);
 		public static Object FindObjectOfType(Type type) => EngineHost.Find(type).FirstOrDefault();
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.Find(typeof(T)).Cast<T>().ToArray();
@@ -79,7 +78,6 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			comps.Add(c);
-			c.Added();
 			(c as MonoBehaviour)?.Sync();
 			return c;
 		}
@@ -100,11 +98,8 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public Renderer renderer => gameObject.renderer;
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		internal virtual void Added() { }
 		internal virtual void Cloned() { }
 	}
 
@@ -139,7 +134,6 @@ namespace UnityEngine
 		public Vector3 position { get => par is null ? lp : par.position + lp; set => lp = par is null ? value : value - par.position; }
 		public Quaternion rotation { get => par is null ? lr : par.rotation * lr; set => lr = par is null ? value : Quaternion.Inverse(par.rotation) * value; }
 		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public int childCount => kids.Count;
 		public Transform GetChild(int index) => kids[index];
 		public Transform FindChild(string name) => kids.FirstOrDefault(k => k.gameObject.name == name);
@@ -190,7 +184,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 }

@@ -44,17 +44,16 @@ namespace UnityEngine
 	// The mouse is set by EngineHost (Click, Drag); button 0 only.
 	public static class Input
 	{
-		internal static bool down, up, held;
+		internal static bool down, up;
 		public static Vector3 mousePosition { get; internal set; }
 		public static LocationService location { get; private set; } = new LocationService();
 		public static bool GetMouseButtonDown(int button) => button == 0 && down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && up;
-		public static bool GetMouseButton(int button) => button == 0 && held;
 		internal static void EndFrame() => down = up = false;
 
 		internal static void Reset()
 		{
-			down = up = held = false;
+			down = up = false;
 			mousePosition = Vector3.zero;
 			location = new LocationService();
 		}
@@ -132,11 +131,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's', out string v) ? v : defaultValue;
 		public static void SetString(string key, string value) => Put(key, "s" + value);
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
-
-		public static void DeleteKey(string key)
-		{
-			if (Prefs.Remove(key)) Save();
-		}
 
 		public static void Save()
 		{
