@@ -145,6 +145,13 @@ public static class Scenes
 		}
 	}
 
+	// Leaving a match or the lobby's search closes the room, so that the other side is sent back to its lobby.
+	static void LeaveToMenu()
+	{
+		GPGMultiplayer.leaveRoom();
+		Application.LoadLevel("Menu");
+	}
+
 	// ---- scenes ----
 	static void MenuScene()
 	{
@@ -342,12 +349,7 @@ public static class Scenes
 		// Quit popup waits off-screen at x 10; Homebtn slides it to x 0.
 		GameObject quit = Pic("QuitPopup", null, 10, 0, 360, 240);
 		quit.AddComponent<PopUp>().TransBG = Pic("TransBG", null, 500, 500, 480, 800);
-		// Leaving closes the room, so that the other side is sent back to its lobby.
-		Btn("Yes", quit, -0.8f, -0.6f, () =>
-		{
-			GPGMultiplayer.leaveRoom();
-			Application.LoadLevel("Menu");
-		});
+		Btn("Yes", quit, -0.8f, -0.6f, LeaveToMenu);
 		Btn("No", quit, 0.8f, -0.6f, () => GameController.Obj.NoQuitPopup(quit));
 	}
 
@@ -422,11 +424,7 @@ public static class Scenes
 		mm.QuickPlay = Btn("QuickPlay", null, 0, -7, () => GPGMultiplayerUI.mee.QuickPlay());
 		mm.PlayWithFrnds = Btn("PlayWithFrnds", null, 0, -8, () => GPGMultiplayerUI.mee.PlayWithFrnds());
 		mm.Invitation = Btn("Invitation", null, 0, -9, () => GPGMultiplayerUI.mee.Invitation());
-		mm.Home = Btn("Home", null, -5, -3.6f, () =>
-		{
-			GPGMultiplayer.leaveRoom();
-			Application.LoadLevel("Menu");
-		});
+		mm.Home = Btn("Home", null, -5, -3.6f, LeaveToMenu);
 		mm.Profile = Btn("Profile", null, 5, -3.6f, () => MultiPlayerMode.Obj.ShowProfile());
 
 		// Shown while waiting for the match to load, with a spinner drawn by LoadingIndicator.

@@ -83,7 +83,7 @@ public class BlockMovement : MonoBehaviour
 			GPGMultiplayerUI.mee.sendMyMessage("MoveUpdate", thisblockId+coord);
 		}
 
-		if(thisblockId == 0 && after.Column == 4)
+		if(thisblockId == 0 && GameController.GameBoard.IsSolved)
 		{
 			if(GameController.isSinglePlayer)
 				GameController.Obj.LevelClear();
