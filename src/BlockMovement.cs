@@ -79,7 +79,7 @@ public class BlockMovement : MonoBehaviour
 		if(!GameController.isSinglePlayer)
 		{
 			// The opponent maps this world coordinate onto its small board as InitialMultiPosi does.
-			string coord = Horizontal ? "^H^"+transform.position.x.ToString("00.00") : "^V^"+transform.position.y.ToString("00.00");
+			string coord = Horizontal ? "^H^"+transform.position.x.ToString("00.00",System.Globalization.CultureInfo.InvariantCulture) : "^V^"+transform.position.y.ToString("00.00",System.Globalization.CultureInfo.InvariantCulture);
 			GPGMultiplayerUI.mee.sendMyMessage("MoveUpdate", thisblockId+coord);
 		}
 

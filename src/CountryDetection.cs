@@ -158,11 +158,13 @@ public class CountryDetection : MonoBehaviour {
 		}
 		if (maxWait < 1) {
 			Debug.Log("LocationService timed out");
+			Input.location.Stop();
 			yield break;
 		}
 
 		if (Input.location.status == LocationServiceStatus.Failed) {
 			Debug.Log("Unable to determine device location");
+			Input.location.Stop();
 			yield break;
 		}
 
@@ -176,7 +178,7 @@ public class CountryDetection : MonoBehaviour {
 		// A reading of exactly 0,0 is treated as no fix and skips the web lookup.
 		if (lng!=0f || lat!=0f) {
 			Debug.Log("lng: "+lng+", lat: "+lat);
-			string gpsURL = "http://ws.geonames.org/countryCode?lat="+Mathf.Clamp(lat, -90.0f, 90.0f)+"&lng="+Mathf.Clamp(lng, -180.0f, 180.0f); // http
+			string gpsURL = "http://ws.geonames.org/countryCode?lat="+Mathf.Clamp(lat, -90.0f, 90.0f).ToString(System.Globalization.CultureInfo.InvariantCulture)+"&lng="+Mathf.Clamp(lng, -180.0f, 180.0f).ToString(System.Globalization.CultureInfo.InvariantCulture); // http
 			if (geonamesUsername.Length>0) gpsURL+="&username="+geonamesUsername;
 			Debug.Log(gpsURL);
 			WWW gpswww = new WWW(gpsURL);

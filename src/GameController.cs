@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Threading;
+using System.Globalization;
 
 public class GameController : MonoBehaviour
 {
@@ -34,6 +35,7 @@ public class GameController : MonoBehaviour
 	public static List<blockdata>	blockpositionList = new List<blockdata>();
 	public static Vector3[]	MultiPosi,MultiScale;
 	public static BoardSolution sln = null;
+	Coroutine solver;
 	public static GameObject hintObj;
 	public static GameController GameControllerObj { get{return GameObject.Find("GameController").GetComponent<GameController>();}}
 
@@ -215,10 +217,13 @@ public class GameController : MonoBehaviour
 
 		reloadbtn.GetComponent<Button>().OnButtonClick = () =>
 		{
-			// Stops any running solver coroutine so a stale solution is not applied to the
-			// reloaded board.
-			StopAllCoroutines();
+			// Stops a running solve so a stale solution is not applied to the reloaded board; a
+			// paid one, whose overlay still shows, starts again on it.
+			if(solver!=null)
+				StopCoroutine(solver);
 			SetNewLevel(currLevel-1);
+			if(Solvingobj.activeSelf)
+				solver = StartCoroutine(GetSolution());
 		};
 
 		hintbtn.GetComponent<Button>().OnButtonClick = () =>
@@ -229,7 +234,7 @@ public class GameController : MonoBehaviour
 				TotalMove = 0;
 				blockpositionList.Clear();
 				SetCurrMove();
-				StartCoroutine(GetSolution());
+				solver = StartCoroutine(GetSolution());
 				PlayerPrefs.SetInt(WorldSelection.HintUnlocked,PlayerPrefs.GetInt(WorldSelection.HintUnlocked)-1);
 				HintCount.text= PlayerPrefs.GetInt(WorldSelection.HintUnlocked).ToString(); 
 			}
@@ -276,7 +281,7 @@ public class GameController : MonoBehaviour
 		{
 			TotalMove = 0;
 			SetCurrMove();
-			StartCoroutine(GetSolution());
+			solver = StartCoroutine(GetSolution());
 		}
 		gameConfigs.mee.runActions(gameConfigs.INGAME_page);
 	}
@@ -422,11 +427,11 @@ public class GameController : MonoBehaviour
 			// Format "00.00" pads to two integer digits, e.g. 3.5 becomes "03.50"; a negative
 			// value carries a leading minus, and the parser only relies on the markers, not on
 			// fixed widths.
-			BlockPosi[pos] = "x"+i+"_"+g.transform.position.x.ToString("00.00");
-			Blockscale[pos] = "x"+i+"_"+g.transform.localScale.x.ToString("00.00");
+			BlockPosi[pos] = "x"+i+"_"+g.transform.position.x.ToString("00.00",CultureInfo.InvariantCulture);
+			Blockscale[pos] = "x"+i+"_"+g.transform.localScale.x.ToString("00.00",CultureInfo.InvariantCulture);
 			pos++;
-			BlockPosi[pos] = "y"+i+"_"+g.transform.position.y.ToString("00.00");
-			Blockscale[pos] = "y"+i+"_"+g.transform.localScale.y.ToString("00.00");
+			BlockPosi[pos] = "y"+i+"_"+g.transform.position.y.ToString("00.00",CultureInfo.InvariantCulture);
+			Blockscale[pos] = "y"+i+"_"+g.transform.localScale.y.ToString("00.00",CultureInfo.InvariantCulture);
 			pos++;
 		}
 		// Terminating marker "xN_" so the last block's y value has a closing delimiter for
@@ -469,9 +474,9 @@ public class GameController : MonoBehaviour
 		int t =0;
 		foreach(GameObject g in gameObjs)
 		{
-			BlockPosi[s] = "x"+t+"_"+g.transform.position.x.ToString("00.00");
+			BlockPosi[s] = "x"+t+"_"+g.transform.position.x.ToString("00.00",CultureInfo.InvariantCulture);
 			s++;
-			BlockPosi[s] = "y"+t+"_"+g.transform.position.y.ToString("00.00");
+			BlockPosi[s] = "y"+t+"_"+g.transform.position.y.ToString("00.00",CultureInfo.InvariantCulture);
 			s++;
 			t++;
 		}
@@ -527,13 +532,13 @@ public class GameController : MonoBehaviour
 			// Each value lies between its own marker and the next block's marker, e.g.
 			// "x0_01.20y0_03.40x1_..." gives x0 = 1.20, y0 = 3.40. The last block's y ends at the
 			// "xN_" terminator written by SetPuzzle.
-			xx[i] = float.Parse(FindString(posi, "x"+i+"_","y"+i+"_"));
-			xscale[i] = float.Parse(FindString(scale, "x"+i+"_","y"+i+"_"));
+			xx[i] = float.Parse(FindString(posi, "x"+i+"_","y"+i+"_"),CultureInfo.InvariantCulture);
+			xscale[i] = float.Parse(FindString(scale, "x"+i+"_","y"+i+"_"),CultureInfo.InvariantCulture);
 			
 			int ss = i+1;
 			
-			yy[i]= float.Parse(FindString(posi, "y"+i+"_","x"+ss+"_"));
-			yscale[i]= float.Parse(FindString(scale, "y"+i+"_","x"+ss+"_"));
+			yy[i]= float.Parse(FindString(posi, "y"+i+"_","x"+ss+"_"),CultureInfo.InvariantCulture);
+			yscale[i]= float.Parse(FindString(scale, "y"+i+"_","x"+ss+"_"),CultureInfo.InvariantCulture);
 		}
 
 	}
@@ -678,7 +683,7 @@ public class GameController : MonoBehaviour
 		
 		Debug.Log(up_arr[0] + "??"+up_arr[1]+"**"+up_arr[2]);
 		
-		float pos = float.Parse(up_arr[2]);
+		float pos = float.Parse(up_arr[2],CultureInfo.InvariantCulture);
 		Vector3 ps = MultiObjs[index].transform.position;
 		if(lavel == "H")
 		{
@@ -761,10 +766,11 @@ public class GameController : MonoBehaviour
 		bool done = false;
 		yield return null;	
 		// The BFS solve runs on a worker thread so the frame loop keeps rendering the "solving"
-		// overlay; the result is published through the static sln field and the done flag is
-		// polled under the same lock each frame.
+		// overlay; the worker keeps its result until the done flag, polled under the same lock
+		// each frame, lets this coroutine publish it through the static sln field.
+		BoardSolution found = null;
 		Thread myThread = new Thread(delegate() {
-			sln = Puzzle.FindSolutionBFS(GameBoard);
+			found = Puzzle.FindSolutionBFS(GameBoard);
 			lock (lockHandle) {
 				done = true;						
 			}	
@@ -780,8 +786,9 @@ public class GameController : MonoBehaviour
 					break;
 			}
 		}
-		// Reached only after the worker has set done, so sln holds this board's solution when
-		// SetHint reads it.
+		// Reached only after the worker has set done; a stopped solve never publishes, so sln
+		// holds this board's solution when SetHint reads it.
+		sln = found;
 		Solvingobj.SetActive(false);
 		
 		SetHint();

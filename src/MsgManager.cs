@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// Receives real-time messages from the opponent and passes them to the game. Messages are
@@ -7,7 +8,7 @@ using System;
 /// </summary>
 public class MsgManager : MonoBehaviour {
 	private string _lastReceivedMessage;
-	private bool IsTextReceived;
+	private readonly Queue<string> receivedMessages = new Queue<string>();
 	private string messageString;
 	public static MsgManager obj;
 	public static string OpponentDataString=string.Empty;
@@ -39,22 +40,28 @@ public class MsgManager : MonoBehaviour {
 		
 	}
 	/// <summary>
-	/// The callback only stores the text; it is handled in Update on the main thread. If two
-	/// messages arrive between frames, only the last one is handled.
+	/// The callback only queues the text; Update handles every queued message in order on the
+	/// main thread.
 	/// </summary>
 	void onRealTimeMessageReceivedEvent( string senderParticipantId, byte[] message )
 	{
 		messageString = System.Text.Encoding.UTF8.GetString( message );
 		_lastReceivedMessage = messageString;
-		IsTextReceived = true;
+		lock(receivedMessages)
+			receivedMessages.Enqueue(messageString);
 	}
 	
 	// Update is called once per frame
 	void Update () {
 	
-		if(IsTextReceived)
+		while(true)
 		{
-			IsTextReceived=false;
+			lock(receivedMessages)
+			{
+				if(receivedMessages.Count == 0)
+					break;
+				messageString = receivedMessages.Dequeue();
+			}
 			gotMsg(messageString);
 			
 		}

@@ -47,6 +47,7 @@ public class WorldSelection : MonoBehaviour {
     /// brings the worlds back in.
     /// </summary>
     void CloseLevels() {
+        CancelInvoke("ShowallLevels");
         for (int i = 0; i < AllLevels.Length; i++) {
             iTween.ScaleTo(AllLevels[i], iTween.Hash("x", 0, "y", 0, "z",0, "time", 0.5, "delay", 0.03f * i));
         }

@@ -118,6 +118,10 @@ public class GameTests
 		Assert.Equal(Puzzle.GetBoard(2), GameController.GameBoard);
 		Near(P("1"), Cell(1, 4));
 		Assert.Equal("0", T("CurrMovelbl"));
+		// A reload in the frame after a paid solve starts solves the reloaded board.
+		Click("hintbtn");
+		Play.Find<Button>("reloadbtn").OnButtonClick();
+		Solve();
 		Click("Nextbtn");
 		Assert.Equal(Puzzle.FindSolutionBFS(Puzzle.GetBoard(3)).Moves.Count, GameController.BestMoves);
 		GameController.currLevel = 99;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -190,19 +191,37 @@ public class MultiplayerTests
 	[Fact]
 	public void MovesReachTheOtherBoard()
 	{
-		using Opp o = Match();
-		o.Round();
-		o.Send("CreateLevel_" + OppBoard);
-		Until(() => On("M2"));
-		o.Send("MoveUpdate_1^V^01.90");
-		o.Send("OpponentMoves_1");
-		Until(() => Play.Find<TextMesh>("OppMoves1").text == "1");
-		Assert.Equal((1.90f + 6.9f) * .76f, GameObject.Find("M1").transform.position.y, 3);
-		EngineHost.Drag("1", 0, .76f);
-		Assert.Equal("1", o.Get("OpponentMoves_"));
-		Assert.Equal("1^V^01.90", o.Get("MoveUpdate_"));
-		Assert.Equal("1", Play.Find<TextMesh>("Mymoves1").text);
-		Play.NoErrors();
+		// This side writes decimal commas; the messages keep points both ways.
+		CultureInfo was = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			using Opp o = Match();
+			Assert.DoesNotContain(",", o.Round());
+			// A reload before the opponent's board arrives still builds it.
+			EngineHost.Click("reloadbtn");
+			o.Send("CreateLevel_" + OppBoard);
+			Until(() => On("M2"));
+			// Both messages are in before the next frame.
+			o.Send("MoveUpdate_1^V^01.90");
+			o.Send("OpponentMoves_1");
+			Thread.Sleep(300);
+			Until(() => Play.Find<TextMesh>("OppMoves1").text == "1");
+			Vector3 p = GameObject.Find("M1").transform.position;
+			Assert.Equal((0.76f - 1.455f) * .76f, p.x, 3);
+			Assert.Equal((1.90f + 6.9f) * .76f, p.y, 3);
+			EngineHost.Drag("1", 0, .76f);
+			Assert.Equal("1", o.Get("OpponentMoves_"));
+			Assert.Equal("1^V^01.90", o.Get("MoveUpdate_"));
+			Assert.Equal("1", Play.Find<TextMesh>("Mymoves1").text);
+			Play.NoErrors();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = was;
+		}
 	}
 
 	[Fact]

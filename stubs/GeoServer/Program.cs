@@ -103,8 +103,8 @@ public sealed class GeoServer : IDisposable {
 		return true;
 	}
 
-	// The game writes floats with the device culture, so a decimal comma is accepted too.
-	static double Num(string s) { return double.Parse(s.Replace(',', '.'), Inv); }
+	// Numbers take a decimal point, as the web service reads them.
+	static double Num(string s) { return double.Parse(s, NumberStyles.Float, Inv); }
 
 	static double Km(double lat1, double lng1, double lat2, double lng2) {
 		double r = Math.PI / 180, dlat = (lat2 - lat1) * r, dlng = (lng2 - lng1) * r;

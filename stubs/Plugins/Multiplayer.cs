@@ -77,19 +77,18 @@ public static class GPGMultiplayer {
 		}
 	}
 
-	// Main thread, each frame: joins and leaves at once, at most one message, and that only while a handler listens.
+	// Main thread, each frame: joins, leaves and messages in order, messages only while a handler listens.
 	static void Pump() {
-		bool delivered = false;
 		while (true) {
 			KeyValuePair<Kind, byte[]> item;
 			lock (gate) {
 				if (inbox.Count == 0) return;
 				item = inbox.Peek();
-				if (item.Key == Kind.Message && (delivered || !GPGMultiplayerManager.canReceive)) return;
+				if (item.Key == Kind.Message && !GPGMultiplayerManager.canReceive) return;
 				inbox.Dequeue();
 				if (item.Key == Kind.Disconnected) state = State.Idle;
 			}
-			if (item.Key == Kind.Message) { delivered = true; GPGMultiplayerManager.received(Peer, item.Value); }
+			if (item.Key == Kind.Message) GPGMultiplayerManager.received(Peer, item.Value);
 			else if (item.Key == Kind.Connected) { Debug.Log("GPGMultiplayer: peer joined"); GPGMultiplayerManager.connected(Peer); }
 			else { Debug.Log("GPGMultiplayer: peer left"); GPGMultiplayerManager.disconnected(Peer); }
 		}

@@ -65,11 +65,19 @@ namespace UnityEngine
 				if (ReferenceEquals(c.owner, this)) c.done = true;
 		}
 
+		public void StopCoroutine(Coroutine routine) => routine.done = true;
+
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			EngineHost.invokes.Add(new Invocation { owner = this, method = methodName, due = Time.now + time, repeat = repeatRate });
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			foreach (Invocation i in EngineHost.invokes)
+				if (ReferenceEquals(i.owner, this) && i.method == methodName) i.dead = true;
 		}
 
 		public static void print(object message) => Debug.Log(message);
