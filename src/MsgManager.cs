@@ -56,13 +56,14 @@ public class MsgManager : MonoBehaviour {
 	
 		while(true)
 		{
+			string msg;
 			lock(receivedMessages)
 			{
 				if(receivedMessages.Count == 0)
 					break;
-				messageString = receivedMessages.Dequeue();
+				msg = receivedMessages.Dequeue();
 			}
-			gotMsg(messageString);
+			gotMsg(msg);
 			
 		}
 	}
