@@ -679,18 +679,18 @@ public class GameController : MonoBehaviour
 		// along is changed.
 		string[] up_arr = update_str.Split('^');
 		int index= int.Parse(up_arr[0]);
-		string lavel = up_arr[1];
+		string orientation = up_arr[1];
 		
 		Debug.Log(up_arr[0] + "??"+up_arr[1]+"**"+up_arr[2]);
 		
 		float pos = float.Parse(up_arr[2],CultureInfo.InvariantCulture);
 		Vector3 ps = MultiObjs[index].transform.position;
-		if(lavel == "H")
+		if(orientation == "H")
 		{
 			ps.x = (pos + offset.x)*multiplier;
 			MultiObjs[index].transform.position = ps;
 		}
-		else if(lavel=="V")
+		else if(orientation=="V")
 		{
 			ps.y = (pos + offset.y)*multiplier;
 			MultiObjs[index].transform.position = ps;
@@ -749,7 +749,7 @@ public class GameController : MonoBehaviour
 	
 	public void ShowQuitPopup()
 	{
-		GameObject quit = GameObject.Find("QuitPopup") as GameObject;
+		GameObject quit = GameObject.Find("QuitPopup");
 		iTween.MoveTo(quit,iTween.Hash("x",0,"time",1,"delay",0));
 	}
 
@@ -1020,7 +1020,7 @@ public class GameController : MonoBehaviour
 		
 		ResetData();
 
-		Invoke("ShowAdd",2.0f);
+		Invoke("ShowAd",2.0f);
 		Invoke("AfterMatchLoose",1.0f);
 	}
 	private void AfterMatchLoose()
@@ -1031,7 +1031,7 @@ public class GameController : MonoBehaviour
 		youwon.SetActive(false);
 	}
 
-	private void ShowAdd()
+	private void ShowAd()
 	{
 		gameConfigs.mee.runActions(gameConfigs.LEVELFAIL_page);
 	}
@@ -1090,7 +1090,7 @@ public class GameController : MonoBehaviour
 
 	public void SetHint()
 	{
-		Block prevBlock,nextBlock;
+		Block newBlock,oldBlock;
 		// sln.Moves is indexed by TotalMove, so TotalMove is also the step in the solution path;
 		// the hint button resets it to 0 and calls SetCurrMove before solving, so the first hint
 		// reads step 1. The step must be within the solution's move count, and the hint block is
@@ -1098,11 +1098,11 @@ public class GameController : MonoBehaviour
 		IEnumerable<Block> temp = sln.Moves.ToArray()[TotalMove]._blocks.Except(GameBoard._blocks);
 		if(temp.Count()>0)
 		{
-			prevBlock = temp.ElementAt(0);
+			newBlock = temp.ElementAt(0);
 			// The block present on the current board but absent from the next solution step is the
 			// one to move; its current position locates the game object to flag.
-			nextBlock = GameBoard._blocks.Except(sln.Moves.ToArray()[TotalMove]._blocks).ElementAt(0);
-			SetHintObjArrows(prevBlock,nextBlock);
+			oldBlock = GameBoard._blocks.Except(sln.Moves.ToArray()[TotalMove]._blocks).ElementAt(0);
+			SetHintObjArrows(newBlock,oldBlock);
 		}
 	}
 	private void SetHintObjArrows(Block _newBlock, Block _oldBlock)
@@ -1113,17 +1113,17 @@ public class GameController : MonoBehaviour
 		IEnumerable<GameObject> temp = gameObjs.Where (g => g.transform.position == GetBlockPosition(_oldBlock));
 		if(temp.Count()>0)
 		{
-			GameObject thisobg= temp.ElementAt(0);
+			GameObject thisobj= temp.ElementAt(0);
 
 			foreach(GameObject g in gameObjs)
 			{
 				g.GetComponent<BlockMovement>().isthiscurrHintObj = false;
 			}
-			thisobg.GetComponent<BlockMovement>().isthiscurrHintObj = true;
+			thisobj.GetComponent<BlockMovement>().isthiscurrHintObj = true;
 			InstantiateBlock(null,_newBlock,true,hintObj);
 			// The arrow is detached before it is rotated and scaled so those values are set in
 			// world space, then reparented so it follows the block while dragged.
-			HintArrow.transform.position = thisobg.renderer.bounds.center + new Vector3(0,0,-1);
+			HintArrow.transform.position = thisobj.renderer.bounds.center + new Vector3(0,0,-1);
 			HintArrow.transform.parent = null;
 
 			if(_newBlock.Orientation == Orientation.Horizontal)
@@ -1151,7 +1151,7 @@ public class GameController : MonoBehaviour
 				
 			}
 			HintArrow.transform.localScale =Vector3.one;
-			HintArrow.transform.parent = thisobg.transform;
+			HintArrow.transform.parent = thisobj.transform;
 		}
 	}
 

@@ -59,7 +59,7 @@ public class LevelComplete : MonoBehaviour
 		}
 		
 		// Runs the screen's configured actions two seconds after the board starts animating in.
-		Invoke("ShowAdd",2.0f);
+		Invoke("ShowAd",2.0f);
 		
 		BestMove.text = GameController.BestMoves.ToString();
 		MovesDone.text = GameController.TotalMove.ToString();
@@ -68,10 +68,10 @@ public class LevelComplete : MonoBehaviour
 		Perfect.text = GameController.BestMoves+ " Moves";
 		OneStar.text = "- - Moves";
 		TwoStar.text = GameController.BestMoves+10 +" Moves";
-		ThreeStar.text = string.Empty+(GameController.BestMoves+5)+" Moves";
+		ThreeStar.text = (GameController.BestMoves+5)+" Moves";
 	}
 	
-	void ShowAdd()
+	void ShowAd()
 	{
 		gameConfigs.mee.runActions(gameConfigs.LEVELCOMPLETE_page);
 	}

@@ -29,7 +29,7 @@ public class MultiProfilePopUp : MonoBehaviour {
 	int totalWins;
 	int remainingWins;
 	public static int rank = 5;
-	int NumberOfMAxWins = 250;
+	int NumberOfMaxWins = 250;
 	int [] limits = {250,100,50,20};
 	
 	public static string MultiWins = "MultiWins";
@@ -78,9 +78,9 @@ public class MultiProfilePopUp : MonoBehaviour {
 		}
 			
 		totalWins = PlayerPrefs.GetInt(MultiWins);
-		TotalRuns.text = ""+PlayerPrefs.GetInt(MultiTotalRuns).ToString();
-		TotalWins.text = ""+PlayerPrefs.GetInt(MultiWins).ToString();
-		TotalLoses.text = ""+PlayerPrefs.GetInt(MultiLoses).ToString();
+		TotalRuns.text = PlayerPrefs.GetInt(MultiTotalRuns).ToString();
+		TotalWins.text = PlayerPrefs.GetInt(MultiWins).ToString();
+		TotalLoses.text = PlayerPrefs.GetInt(MultiLoses).ToString();
 
 		print ("calculatedRank is "+calculateRank());
 		Rank.text = achievementNames[calculateRank()-1];
@@ -141,7 +141,7 @@ public int calculateRank()
 			rank = 5;
 			remainingWins = 10 - totalWins;
 		}
-		else if(totalWins >= NumberOfMAxWins)
+		else if(totalWins >= NumberOfMaxWins)
 		{
 			rank = 1;
 			remainingWins = 0;
