@@ -80,7 +80,7 @@ public class CountryDetection : MonoBehaviour {
 			// get countrycode based on the location of the device (see http://docs.unity3d.com/Documentation/ScriptReference/Input.html)
 			if (countryCode == string.Empty) yield return StartCoroutine(GetCountryCodeViaGPS());
 			
-			// Get countryCode based on locationpimng the ip (see http://www.geoplugin.net/webservices/json)
+			// Get countryCode based on locating the ip (see http://www.geoplugin.net/webservices/json)
 			if ((countryCode == string.Empty) || (countryCode == "XX")) yield return StartCoroutine(GetCountryCodeViaIP());
 			
 			// in case everything failed :-( fake it
@@ -233,8 +233,7 @@ public class CountryDetection : MonoBehaviour {
 			
 			lpos = www.text.IndexOf("latitude")+8+3;
 			llen = www.text.IndexOf(',', lpos)-1;
-			string latTxt = www.text.Substring(lpos, llen-lpos);
-			if (!Single.TryParse(latTxt, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out lat)) lat = 0f;
+			if (!Single.TryParse(www.text.Substring(lpos, llen-lpos), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out lat)) lat = 0f;
 		}
 		else countryCode = "XX";
 	}

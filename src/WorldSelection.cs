@@ -119,7 +119,6 @@ public class WorldSelection : MonoBehaviour {
     void ShowallLevels() {
         IsWorldClicked = false;
         for (int i = 0; i < AllLevels.Length; i++) {
-            int j = PlayerPrefs.GetInt(Levelunlocked);
             iTween.ScaleTo(AllLevels[i], iTween.Hash("x", 1, "y", 1, "z", 1, "time", 0.5, "delay", 0.06f * i));  
             // Button i stands for level i+1+WorldCount; with WorldCount 40, button 0 is level 41,
             // checked at CheckLock[40].

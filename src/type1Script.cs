@@ -21,7 +21,7 @@ public class type1Script : MonoBehaviour {
 	
 	public void changeTexture()
 	{
-		gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite=type1SpirteList[textureCount];
+		GetComponent<SpriteRenderer>().sprite=type1SpirteList[textureCount];
 		
 		// Cycles indices 1,2,3,0, so type1SpirteList needs at least 4 entries.
 		if(textureCount<3)

@@ -11,7 +11,7 @@ public class type4Script : MonoBehaviour {
 	
 	public void changeTexture()
 	{
-		gameObject.transform.gameObject.GetComponent<SpriteRenderer>().sprite=type4SpirteList[textureCount];
+		GetComponent<SpriteRenderer>().sprite=type4SpirteList[textureCount];
 		
 		// Cycles indices 1..4 then 0, so type4SpirteList needs at least 5 entries.
 		if(textureCount<4)
