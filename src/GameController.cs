@@ -218,12 +218,16 @@ public class GameController : MonoBehaviour
 		reloadbtn.GetComponent<Button>().OnButtonClick = () =>
 		{
 			// Stops a running solve so a stale solution is not applied to the reloaded board; a
-			// paid one, whose overlay still shows, starts again on it.
+			// paid one, whose overlay still shows, starts again on it from the first hint step,
+			// as the hint button does.
 			if(solver!=null)
 				StopCoroutine(solver);
 			SetNewLevel(currLevel-1);
 			if(Solvingobj.activeSelf)
+			{
+				SetCurrMove();
 				solver = StartCoroutine(GetSolution());
+			}
 		};
 
 		hintbtn.GetComponent<Button>().OnButtonClick = () =>

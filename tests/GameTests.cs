@@ -122,6 +122,11 @@ public class GameTests
 		Click("hintbtn");
 		Play.Find<Button>("reloadbtn").OnButtonClick();
 		Solve();
+		Assert.NotEqual(500, P("Hint").x);
+		GameObject h = GameController.gameObjs.Single(g => g.GetComponent<BlockMovement>().isthiscurrHintObj);
+		Vector3 to = P("Hint"), d = to - h.transform.position;
+		Drag(h.name, d.x, d.y);
+		Near(h.transform.position, to);
 		Click("Nextbtn");
 		Assert.Equal(Puzzle.FindSolutionBFS(Puzzle.GetBoard(3)).Moves.Count, GameController.BestMoves);
 		GameController.currLevel = 99;
